@@ -51,10 +51,12 @@ public class BaseAppMgr : GBaseController
 
 	protected virtual void OnEnable()
 	{
+		Application.logMessageReceived += HandleLog;
 	}
 
 	protected virtual void OnDisable()
 	{
+		Application.logMessageReceived -= HandleLog;
 	}
 
 	private void OnApplicationPause(bool pause) {

@@ -1,4 +1,4 @@
-using KLab.Tween;
+using RennoTo.Tween;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,14 +1,10 @@
 using UnityEngine;
 using UnityEngine.UI;
-using PathologicalGames;
-using KLab.Tween;
+using RennoTo.Tween;
 using DG.Tweening;
-using DG.Tweening.Core;
-using DG.Tweening.Plugins.Options;
 using System;
 using KMono;
-using KLab.Manager;
-using KLab.Util;
+using RennoTo.Util;
 
 public class GConfirmController : GBaseController
 {

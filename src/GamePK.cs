@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System;
 using System.Collections.Generic;
+using KMono;
 using RennoTo.Core;
 
 
@@ -386,7 +387,7 @@ public class PKUserItem : KMono.KMono
             blank.RecordToBasePos();
 
 			// Centres the cards at half-card spacing. For 3 cards x is -60, 0 and 60.
-			v3.x = (i - (itemList.Count - 1) * 1.0f / 2f) * ITEM_WIDHT / 2;
+			v3.x = (i - (itemList.Count - 1) * 1.0f / 2f) * PKCardItem.ITEM_WIDHT / 2;
 
             i += 1;
             blank.SetTargetPos(v3);

@@ -3,6 +3,7 @@ using UnityEngine;
 using RennoTo.AD;
 using RennoTo.Core;
 using RennoTo.Util;
+using KMono;
 
 public class KADS : MonoBehaviour
 {

@@ -1,9 +1,9 @@
 using UnityEngine;
 using System;
 using UnityEngine.UI;
-using KLab;
-using KLab.Core;
-using KLab.Util;
+using RennoTo;
+using RennoTo.Core;
+using RennoTo.Util;
 
 /// <summary>
 /// Test buttons that play and stop a random music track or sound effect.

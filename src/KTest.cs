@@ -1,5 +1,5 @@
 using UnityEngine;
-using KLab.Core;
+using RennoTo.Core;
 
 public class KTest : MonoBehaviour
 {

@@ -5,6 +5,7 @@ using RennoTo;
 using KMono;
 using UnityEngine.UI;
 using RennoTo.Util;
+using RennoTo.Core;
 
 public class KToggleSet : KMono.KMono
 {

@@ -168,7 +168,7 @@ public class P5PlayController :GBaseController {
 				else
 				{
 					ShowTipError("EC_NEED_BIGGEST");
-					Invoke ("ShowPlayerButton", OUT_TIME);
+					Invoke ("ShowOutButton", OUT_TIME);
 					// Picks the beating cards found by the search for the player, then shows the
 					// buttons again after OUT_TIME.
 					AutoPlayerSelect(x, curMaxOut.cnt);
@@ -206,7 +206,7 @@ public class P5PlayController :GBaseController {
 			// allowed only when nothing can beat it.
 			if (searchResult > 0) {
 				ShowTipError("EC_NEED_BIGGEST");
-				Invoke ("ShowPlayerButton", OUT_TIME);
+				Invoke ("ShowOutButton", OUT_TIME);
 				AutoPlayerSelect(x, curMaxOut.cnt);
 				KAudio.PlaySFX("error");
 				return;

@@ -1,5 +1,4 @@
-using KLab.Manager;
-using KLab.Tween;
+using RennoTo.Tween;
 using UnityEngine;
 
 

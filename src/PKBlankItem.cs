@@ -1,7 +1,6 @@
 using UnityEngine;
 using DG.Tweening;
-using KLab.Core;
-using UnityEngine.SceneManagement;
+using RennoTo.Core;
 
 public class PKBlankItem : BaseTouchItem
 {

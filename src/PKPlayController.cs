@@ -1,9 +1,9 @@
 using UnityEngine;
 using System.Collections;
 using UnityEngine.UI;
-using KLab;
-using KLab.Util;
-using KLab.Core;
+using RennoTo;
+using RennoTo.Util;
+using RennoTo.Core;
 
 /// <summary>
 /// Screen controller for the card game against two computer players: picks a level, deals, runs
@@ -380,7 +380,7 @@ public class PKPlayController : GBaseController
             bool newScore = dataProxy.LogPKScore(curLevel, userPlayer.score);
             dataProxy.SaveData();
 
-            KLab.Social.KGameSocial.GetInstance().UpdateScore(userPlayer.score, "pk_score");
+            RennoTo.Social.KGameSocial.GetInstance().UpdateScore(userPlayer.score, "pk_score");
             if(newScore)
                 ShowTipError("pk.surprise", 1.5f);
         }

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System;
-using KLab.Util;
+using RennoTo.Util;
 
 /// <summary>
 /// Main menu: sets up ads and sign-in, opens the chosen game and quits on back.
@@ -21,7 +21,7 @@ public class PMainController : GBaseController
         base.OnPush(d);
         KDebug.Log("PmainController OnPush");
         CheckPlat();
-        KLab.Social.KGameSocial.GetInstance().Authenticate();
+        RennoTo.Social.KGameSocial.GetInstance().Authenticate();
 		KADS.Instance.adClickAction = (type, content) => { };
 
         adObj.SetActive(KPluginController.GetUMBool("ad_tip",false));
@@ -59,13 +59,13 @@ public class PMainController : GBaseController
     public void OnPai9Click()
     {
         Umeng.Analytics.Event("EVT_P9_ENTER");
-        KLab.KAudio.PlaySFX("enter");
+        RennoTo.KAudio.PlaySFX("enter");
         ReplaceMenu("play");
     }
 
     public void OnPKClick()
     {
-        KLab.KAudio.PlaySFX("enter");
+        RennoTo.KAudio.PlaySFX("enter");
         Umeng.Analytics.Event("EVT_PK_ENTER");
         ReplaceMenu("pkplay");
     }
@@ -73,14 +73,14 @@ public class PMainController : GBaseController
 
     public void OnPGClick()
     {
-        KLab.KAudio.PlaySFX("enter");
+        RennoTo.KAudio.PlaySFX("enter");
         Umeng.Analytics.Event("EVT_PG_ENTER");
         ReplaceMenu("pgplay");
     }
 
     public void OnP5Click()
     {
-        KLab.KAudio.PlaySFX("enter");
+        RennoTo.KAudio.PlaySFX("enter");
         Umeng.Analytics.Event("EVT_P5_ENTER");
         ReplaceMenu("p5play");
     }

@@ -1,19 +1,20 @@
 using System;
 
 
-using KLab;
+using RennoTo;
 
-using KLab.Core;
+using RennoTo.Core;
 
-using KLab.Util;
+using RennoTo.Util;
 
-using KLab.Social;
+using RennoTo.Social;
 
 using UnityEngine;
 
 using UnityEngine.UI;
 
 using KMono;
+using RennoTo.Tween;
 
 
 

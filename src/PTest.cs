@@ -1,6 +1,6 @@
 using UnityEngine;
-using KLab.Util;
-using KLab.Core;
+using RennoTo.Util;
+using RennoTo.Core;
 
 /// <summary>
 /// Runs PaiUtil checks at startup and prints the results.

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using event_put;
 using DG.Tweening;
 
 public class PaiItem : BaseTouchItem

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using KMono;
-using KLab.Util;
+using RennoTo.Util;
 
 public class PicItem : MonoBehaviour
 {

@@ -13,6 +13,7 @@ public class KMonoTest : MonoBehaviour {
 	void Start () {
 		KFacade.InitMono();
 		fd = KFacade.GetInstance();
+		fd.RegisterMediator(new VC1());
 
 		KMonoController[] kmcs = GetComponentsInChildren<KMonoController>();
 		KDebug.Log("Mono Count:{0}",kmcs == null ? -1:kmcs.Length);
