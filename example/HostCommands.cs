@@ -30,7 +30,7 @@ public static class HostCommands
 		catch (Exception e)
 		{
 			Exception x = e is TargetInvocationException && e.InnerException != null ? e.InnerException : e;
-			Console.WriteLine("error: " + line + ": " + x.GetType().Name + ": " + x.Message);
+			Console.WriteLine("error: " + line + ": " + x.GetType().Name + ": " + x.Message + " " + x.StackTrace?.Split('\n')[0].Trim());
 		}
 		UnityHost.Frame(FrameTime);
 	}

@@ -23,14 +23,13 @@ public static class SceneBuilder
 		Asset("pkplay", PKPlay());
 		Asset("pgplay", PGPlay());
 		Asset("p5play", P5Play());
-		Asset("gconfirm", Fill(Root<GConfirmController>("gconfirm")).gameObject);
+		Asset("gconfirm", Fill(Root<GConfirmController>("gconfirm")));
 		Asset("pgresult", PGResult());
 		Asset("pghelp", PGHelp());
-		Asset("p9help", Root<P9HelpController>("p9help").gameObject);
-		Asset("about", Root<PAbout>("about").gameObject);
-		Asset("Loading", Root<KVC>("Loading").gameObject);
-
-		GameObject root;
+		Asset("p9help", Root<P9HelpController>("p9help"));
+		Asset("about", Root<PAbout>("about"));
+		Asset("Loading", Root<KVC>("Loading"));
+		Component root;
 		switch (scene)
 		{
 			case "main":
@@ -41,31 +40,31 @@ public static class SceneBuilder
 				app.gameObject.AddComponent<KPluginController>();
 				Add<KLoadingController>(app, "loading");
 				Add<GMenuController>(app, "menus");
-				root = app.gameObject;
+				root = app;
 				break;
 			case "KTest":
-				root = Fill(Root<KTest>("KTest")).gameObject;
+				root = Fill(Root<KTest>("KTest"));
 				break;
 			case "PTest":
-				root = Root<PTest>("PTest").gameObject;
+				root = Root<PTest>("PTest");
 				break;
 			case "KAudioTest":
-				root = Root<KAudioTest>("KAudioTest").gameObject;
+				root = Root<KAudioTest>("KAudioTest");
 				break;
 			case "KMonoTest":
-				root = Root<KMonoTest>("KMonoTest").gameObject;
-				Add<GMenuController>(root.transform, "menus");
+				root = Root<KMonoTest>("KMonoTest");
+				Add<GMenuController>(root, "menus");
 				break;
 			default:
 				throw new ArgumentException("unknown scene " + scene);
 		}
-		Asset("scene/" + scene, root);
-		GameObject s = Object.Instantiate(root);
+		// Loaded as Unity loads a scene: every Awake runs after all fields are set.
+		GameObject s = Object.Instantiate(Asset("scene/" + scene, root).gameObject);
 		s.name = root.name;
 		return s;
 	}
 
-	static GameObject MainMenu()
+	static Component MainMenu()
 	{
 		PMainController c = Fill(Root<PMainController>("main"), "", "p9Obj", "pgObj");
 		KToggleSet ts = Add<KToggleSet>(c, "toggleSet", 300, -500);
@@ -76,10 +75,10 @@ public static class SceneBuilder
 		KGCButton gc = Add<KGCButton>(ts.u_Container, "gc");
 		gc.gameObject.AddComponent<Button>();
 		gc.target = gc.gameObject;
-		return c.gameObject;
+		return c;
 	}
 
-	static GameObject P9Play()
+	static Component P9Play()
 	{
 		PPlayController c = Root<PPlayController>("play");
 		c.cacheCon = Add<CacheCon>(c, "cacheCon");
@@ -96,14 +95,15 @@ public static class SceneBuilder
 		{
 			Fill(u);
 		}
-		return Fill(c, "go_tip:t_tip").gameObject;
+		return Fill(c, "go_tip:t_tip");
 	}
 
-	static GameObject PKPlay()
+	static Component PKPlay()
 	{
 		PKPlayController c = Root<PKPlayController>("pkplay");
 		PKCardItem card = Asset("prefab/PKCardItem", Fill(Root<PKCardItem>("PKCardItem")));
 		GameObject back = Asset("prefab/PKBlankItem", Root<PKBlankItem>("PKBlankItem")).gameObject;
+		back.GetComponent<Image>().sprite = Resources.Load<Sprite>("Art/Sprite/pk/bg");
 		c.userPlayer = Add<PKUserItem>(c, "userPlayer", 0, -300);
 		c.userRight = Add<PKUserItem>(c, "userRight", 300, 100);
 		c.userLeft = Add<PKUserItem>(c, "userLeft", -300, 100);
@@ -116,10 +116,10 @@ public static class SceneBuilder
 			u.cardBackPrefab = back;
 			Fill(u);
 		}
-		return Fill(c, "goStart:tStartCards,tStartTip,tScore,btnAdd,btnMinus,slider;playShow:btnOut,btnPass,scoreText,t_Number;tipContainer:tipText").gameObject;
+		return Fill(c, "goStart:tStartCards,tStartTip,tScore,btnAdd,btnMinus,slider;playShow:btnOut,btnPass,scoreText,t_Number;tipContainer:tipText");
 	}
 
-	static GameObject PGPlay()
+	static Component PGPlay()
 	{
 		PGPlayController c = Root<PGPlayController>("pgplay");
 		c.userList = new PGUserItem[4];
@@ -136,21 +136,22 @@ public static class SceneBuilder
 			}
 			Fill(u);
 		}
-		return Fill(c, "goBtn:btnText", "goBtn", "goHelp").gameObject;
+		return Fill(c, "goBtn:btnText", "goBtn", "goHelp");
 	}
 
-	static GameObject PGResult()
+	static Component PGResult()
 	{
 		PGResultController c = Root<PGResultController>("pgresult");
 		c.rItemList = new PGResultItem[4];
 		for (int i = 0; i < 4; i++)
 		{
 			c.rItemList[i] = Fill(Add<PGResultItem>(c, "row" + i, 0, 150 - 100 * i));
+			c.rItemList[i].imgPic.autoPic = false;
 		}
-		return Fill(c).gameObject;
+		return Fill(c);
 	}
 
-	static GameObject PGHelp()
+	static Component PGHelp()
 	{
 		PGHelpController c = Root<PGHelpController>("pghelp");
 		c.tweenPos = Add<KTweenVector3>(c, "content");
@@ -161,10 +162,10 @@ public static class SceneBuilder
 			h.c1 = pairs[i, 0];
 			h.c2 = pairs[i, 1];
 		}
-		return c.gameObject;
+		return c;
 	}
 
-	static GameObject P5Play()
+	static Component P5Play()
 	{
 		P5PlayController c = Root<P5PlayController>("p5play");
 		string[] seats = { "user", "east", "west" };
@@ -184,6 +185,7 @@ public static class SceneBuilder
 			Fill(u);
 		}
 		P5Sender ps = Add<P5Sender>(c, "pSender", 0, 0);
+		Set(c, "pSender", ps);
 		Set(ps, "itemPrefab", Asset("prefab/PNewItem", Root<PNewItem>("PNewItem")));
 		Set(ps, "textPrefab", Asset("prefab/FloatText", Fill(Root<FloatText>("FloatText"))));
 		GameObject info = Go("goInfo", ps.transform, 0, 200);
@@ -199,12 +201,12 @@ public static class SceneBuilder
 		Set(ps, "fPosList", fpos);
 		Fill(ps, "goCon:txtCnt");
 		Fill(c, "go_start:btn_start,sliderCnt,sliderText;go_tip:t_tip", "btnNext");
-		Slider s = Get<Slider>(c, "sliderCnt");
+		Slider s = (Slider)Field(c.GetType(), "sliderCnt").GetValue(c);
 		s.minValue = 1;
 		s.maxValue = 2;
 		s.value = 1;
 		c.toogleTest.isOn = true;
-		return c.gameObject;
+		return c;
 	}
 
 	// A root object, inactive while it is built so that no component gets a message yet.
@@ -217,15 +219,9 @@ public static class SceneBuilder
 
 	static T Asset<T>(string path, T c) where T : Component
 	{
-		Asset(path, c.gameObject);
+		UnityHost.RegisterPrefab(path, c.gameObject);
+		c.gameObject.SetActive(true);
 		return c;
-	}
-
-	static GameObject Asset(string path, GameObject root)
-	{
-		UnityHost.RegisterPrefab(path, root);
-		root.SetActive(true);
-		return root;
 	}
 
 	static GameObject Go(string name, Transform parent, float x = 0, float y = 0)
@@ -283,18 +279,17 @@ public static class SceneBuilder
 				parentOf[f] = p[0];
 			}
 		}
-		int n = 0;
 		for (Type t = c.GetType(); t.Namespace == null && t != typeof(BaseTouchItem) && t.Assembly == typeof(AppMgr).Assembly; t = t.BaseType)
 		{
 			foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 			{
-				FillField(c, f, parentOf, buttons, ref n);
+				FillField(c, f, parentOf, buttons);
 			}
 		}
 		return c;
 	}
 
-	static object FillField(Component c, FieldInfo f, Dictionary<string, string> parentOf, string[] buttons, ref int n)
+	static object FillField(Component c, FieldInfo f, Dictionary<string, string> parentOf, string[] buttons)
 	{
 		Type ft = f.FieldType;
 		object v = f.GetValue(c);
@@ -307,10 +302,10 @@ public static class SceneBuilder
 		string pf;
 		if (parentOf.TryGetValue(f.Name, out pf))
 		{
-			object p = FillField(c, Field(c.GetType(), pf), parentOf, buttons, ref n);
+			object p = FillField(c, Field(c.GetType(), pf), parentOf, buttons);
 			parent = ((p as GameObject)?.transform) ?? ((Component)p).transform;
 		}
-		GameObject go = Go(f.Name, parent, 0, -40 * ++n);
+		GameObject go = Go(f.Name, parent, 0, -40 * (parent.childCount + 1));
 		if (ft == typeof(GameObject))
 		{
 			v = go;
@@ -338,24 +333,11 @@ public static class SceneBuilder
 
 	static FieldInfo Field(Type t, string name)
 	{
-		for (; t != null; t = t.BaseType)
-		{
-			FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (f != null)
-			{
-				return f;
-			}
-		}
-		return null;
+		return t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 	}
 
 	static void Set(object o, string name, object v)
 	{
 		Field(o.GetType(), name).SetValue(o, v);
-	}
-
-	static T Get<T>(object o, string name)
-	{
-		return (T)Field(o.GetType(), name).GetValue(o);
 	}
 }

@@ -123,7 +123,7 @@ public class GDataProxy : KMono.Feature.KDataProxy
 	}
 
 	/// <summary>
-	/// Returns whether the surprise flag was still unset before this call, not whether the score
+	/// Returns whether this score earned the surprise (set once), not whether the score
 	/// was a new best.
 	/// </summary>
 	public bool LogPKScore(int lv,int score)

@@ -51,7 +51,7 @@ public class UserVO
 			// Set once when a score of 1119 or more is made on level 3 or higher; after that it
 			// stays true.
 			surprised = lv >= 3 && score >= 1119;
-			return true;
+			return surprised;
 		}
 		return false;
 	}

@@ -11,8 +11,7 @@ namespace RennoTo
 	{
 		private Dictionary<string, Action> btnDic = new Dictionary<string, Action>();
 
-		// Protected so the frame driver finds it on the subclasses.
-		protected void Start()
+		void Start()
 		{
 			InitBtnDic();
 		}

@@ -24,8 +24,7 @@ namespace RennoTo.Tween
 
 		protected abstract T Lerp(float t);
 
-		// Protected so the frame driver finds it on the subclasses.
-		protected void Update()
+		void Update()
 		{
 			if (callback == null)
 			{
