@@ -220,6 +220,8 @@ public class PKUserItem : KMono.KMono
 
     public void Reset()
     {
+        // A new game starts with an empty hand; the last game's cards stay otherwise.
+        this.userData = new PKUser();
         this.goPass.SetActive(false);
 
         score = 0;

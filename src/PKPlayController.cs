@@ -374,19 +374,21 @@ public class PKPlayController : GBaseController
 
         // Ties count as a win: the player needs a score at least equal to both opponents to unlock
         // and log a score.
+        bool newScore = false;
         if(userPlayer.score >= userLeft.score && userPlayer.score >= userRight.score)
         {
             dataProxy.UnLockNextLevel(curLevel);
-            bool newScore = dataProxy.LogPKScore(curLevel, userPlayer.score);
+            newScore = dataProxy.LogPKScore(curLevel, userPlayer.score);
             dataProxy.SaveData();
 
             RennoTo.Social.KGameSocial.GetInstance().UpdateScore(userPlayer.score, "pk_score");
-            if(newScore)
-                ShowTipError("pk.surprise", 1.5f);
         }
 
         KADS.Instance.ShowInterstitialADTime(KPluginController.GetUMFloat("ad_time",180.0f));
         ResetToStart();
+        // Shown after ResetToStart, which clears the tip.
+        if(newScore)
+            ShowTipError("pk.surprise", 1.5f);
     }
 
 

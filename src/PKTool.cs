@@ -527,7 +527,7 @@ public class PKTool
 
     /// <summary>
     /// First tries the same pattern as the played combination, then four-of-a-kind. It returns the
-    /// first result whose base rank is numerically higher, or null if none.
+    /// first result whose base rank is numerically higher and that beats cr as played, or null if none.
     /// </summary>
     public static SearchResult AISearchOut(CombineResult cr, int[] cards)
     {
@@ -548,7 +548,8 @@ public class PKTool
             }
             foreach (SearchResult sr in searchResults)
             {
-                if (sr.basePid > cr.basePid)
+                // Measured as the player's play is, so a mirrored shape (xAAA for AAAx) cannot pass.
+                if (sr.basePid > cr.basePid && sr.ConverToCombineResult(cards).isBiggerThan(cr))
                     return sr;
             }
         }

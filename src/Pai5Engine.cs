@@ -92,9 +92,9 @@ public class Pai5Engine : PaiUtil
 			{
 				continue;
 			}
-			// Values of 13 and above are black cards and the rest are red; 0 marks an empty slot and is
+			// Values above 13 are black cards and the rest are red; 0 marks an empty slot and is
 			// skipped.
-			if (id >= 13)
+			if (id > 13)
 			{
 				bFlagList.Remove(id);
 	

@@ -66,12 +66,16 @@ public class TileGameTests : SceneTest
             {
                 List<string> hand = Tiles(Hand9);
                 int n = Tiles(P9 + "west/cardContainer").Count;
-                Do("call App/menus/play OnClickHelp");
+                Do("call App/menus/play OnClickHelp", "wait 0.2");
                 if (n == 0)
                 {
                     Do("tap " + hand[0], "call App/menus/play OnClick_Out");
                 }
-                else if (!On(P9 + "btn_out"))
+                else if (On(P9 + "btn_out"))
+                {
+                    Assert.Equal(n, hand.Count(p => Y(p) > 100));
+                }
+                else
                 {
                     Do("tap " + hand[hand.Count - n] + " " + hand[hand.Count - 1], "call App/menus/play OnClick_Fold");
                 }
@@ -139,7 +143,7 @@ public class TileGameTests : SceneTest
         Do("call App/menus/main OnPai9Click", "wait 1");
         int banker = 0;
         HashSet<int> seen = new HashSet<int>();
-        for (int h = 0; h < 40 && seen.Count < 3; h++)
+        for (int h = 0; h < 150 && seen.Count < 3; h++)
         {
             int[] before = Col("t_score");
             Do("call App/menus/play OnClick_Start", "wait 2");
@@ -198,6 +202,7 @@ public class TileGameTests : SceneTest
                     Do("wait 0.1");
                 }
                 table = Seats5.Select(s => Tiles(P5 + s + "/outContainer").Select(Id).ToList()).ToArray();
+                Assert.All(table, Assert.NotEmpty);
             }
             if (On(P5 + "btnNext"))
             {
@@ -300,6 +305,9 @@ public class TileGameTests : SceneTest
         Assert.Equal(new[] { true, false }, new[] { 18, 27 }.Select(e.CanCardOut));
         e.CalcFlag(new[] { 18, 27, 17, 16, 25, 15 }, 6);
         Assert.True(e.CanCardOut(13));
+        e.CalcFlag(new[] { 13 }, 1);
+        PaiOut lead = e.AIFirstOut(new[] { 10, 12, 0, 0, 0 }, 2);
+        Assert.Equal((1, 12, false), (lead.cnt, lead.outs[0], lead.isFold));
         PaiOut f = e.AIFold(new[] { 1, 2, 3, 5, 6 }, 4, 2);
         Assert.True(f.isFold);
         Assert.Equal(new[] { 5, 3 }, f.outs.Take(f.cnt));
