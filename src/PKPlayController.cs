@@ -372,9 +372,9 @@ public class PKPlayController : GBaseController
         userPlayer.GameEnd();
         userRight.GameEnd();
 
+        bool newScore = false;
         // Ties count as a win: the player needs a score at least equal to both opponents to unlock
         // and log a score.
-        bool newScore = false;
         if(userPlayer.score >= userLeft.score && userPlayer.score >= userRight.score)
         {
             dataProxy.UnLockNextLevel(curLevel);
