@@ -6,13 +6,6 @@ using System;
 /// </summary>
 public class PGEngine
 {
-    /// <summary>
-    /// The tiles P9 and P5 use: ten black ones, and two each of ten red ones. A tile's point is its
-    /// id mod 10, so 16 and 13 are the 6 and the 3 of the 36 pair.
-    /// </summary>
-    static int[] TILES = { 29, 19, 28, 18, 27, 17, 16, 25, 15, 13,
-        1, 1, 2, 2, 3, 3, 5, 5, 6, 6, 7, 7, 8, 8, 10, 10, 11, 11, 12, 12 };
-
     // The three ways to split four tiles into two pairs.
     static int[][] SPLITS = { new int[] { 0, 1, 2, 3 }, new int[] { 0, 2, 1, 3 }, new int[] { 0, 3, 1, 2 } };
 
@@ -37,12 +30,19 @@ public class PGEngine
         bankerIdx = (bankerIdx + 1) % users.Length;
     }
 
+    /// <summary>
+    /// Deals four tiles to each seat from one shuffled set of the tiles P5 plays with. A tile's
+    /// point is its id mod 10, so 16 and 13 are the 6 and the 3 of the 36 pair.
+    /// </summary>
     public void SendUserCards()
     {
-        int[] tiles = (int[])TILES.Clone();
-        Random.Shared.Shuffle(tiles);
-        for (int i = 0; i < users.Length; i++)
-            Array.Copy(tiles, i * 4, users[i].cards, 0, 4);
+        Pai5Engine deck = new Pai5Engine();
+        deck.ResetCard(1);
+        foreach (PGUser u in users)
+        {
+            for (int i = 0; i < 4; i++)
+                u.cards[i] = deck.popCard();
+        }
     }
 
     public void AutoCalcAI()

@@ -1,6 +1,5 @@
 // Stand-in for the Umeng analytics SDK (Umeng.Analytics): logs events, keeps what it is given, reads online config params from the JSON file that UMENG_CONFIG names.
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Text.Json;
 using UnityEngine;
@@ -11,11 +10,9 @@ namespace Umeng
 	{
 		public static string appKey;
 		public static string channelId;
-		public static readonly List<string> events = new List<string>();
 
 		public static void Event(string name)
 		{
-			events.Add(name);
 			Debug.Log("Umeng Event " + name);
 		}
 
