@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Linq.Expressions;
 using System.Reflection;
 using System.Text;
 using UnityEngine;
@@ -19,7 +20,7 @@ public static class HostCommands
 	public static void Exec(string line)
 	{
 		string[] w = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
-		if (w.Length == 0 || w[0].StartsWith("#"))
+		if (w.Length == 0)
 		{
 			return;
 		}
@@ -146,7 +147,8 @@ public static class HostCommands
 	}
 
 	// A public method (instance or static) on a component of the object, as its button would call
-	// it; missing arguments are the parameter's default, else null.
+	// it; a generic one with object for its type parameters. A missing delegate argument is one that
+	// prints its arguments on a line; other missing arguments are the parameter's default, else null.
 	static void Call(GameObject go, string name, string[] args)
 	{
 		foreach (Component c in go.GetComponents<Component>())
@@ -157,13 +159,17 @@ public static class HostCommands
 			{
 				continue;
 			}
+			if (m.IsGenericMethodDefinition)
+			{
+				m = m.MakeGenericMethod(m.GetGenericArguments().Select(_ => typeof(object)).ToArray());
+			}
 			ParameterInfo[] ps = m.GetParameters();
 			object[] a = new object[ps.Length];
 			for (int i = 0; i < ps.Length; i++)
 			{
 				Type pt = ps[i].ParameterType;
 				a[i] = i < args.Length ? (pt == typeof(string) ? args[i] : Convert.ChangeType(args[i], pt, CultureInfo.InvariantCulture))
-					: ps[i].HasDefaultValue ? ps[i].DefaultValue : null;
+					: typeof(Delegate).IsAssignableFrom(pt) ? Printer(pt) : ps[i].HasDefaultValue ? ps[i].DefaultValue : null;
 			}
 			object r = m.Invoke(m.IsStatic ? null : c, a);
 			if (m.ReturnType != typeof(void))
@@ -173,6 +179,18 @@ public static class HostCommands
 			return;
 		}
 		Console.WriteLine("error: no method " + name + " on " + go.name);
+	}
+
+	static Delegate Printer(Type t)
+	{
+		ParameterExpression[] ps = t.GetMethod("Invoke").GetParameters().Select(p => Expression.Parameter(p.ParameterType)).ToArray();
+		Expression args = Expression.NewArrayInit(typeof(object), ps.Select(p => Expression.Convert(p, typeof(object))));
+		return Expression.Lambda(t, Expression.Call(typeof(HostCommands).GetMethod(nameof(Print), BindingFlags.NonPublic | BindingFlags.Static), args), ps).Compile();
+	}
+
+	static void Print(object[] args)
+	{
+		Console.WriteLine(string.Join(" ", args.Select(a => a ?? "null")));
 	}
 
 	// Sets a Slider or Toggle and calls the handler the scene wires to it, found up the parents.

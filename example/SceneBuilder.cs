@@ -34,8 +34,6 @@ public static class SceneBuilder
 		{
 			case "main":
 				AppMgr app = Root<AppMgr>("App");
-				app.testMenu = false;
-				app.mainMenu = "main";
 				app.gameObject.AddComponent<KADS>();
 				app.gameObject.AddComponent<KPluginController>();
 				Add<KLoadingController>(app, "loading");
@@ -95,7 +93,9 @@ public static class SceneBuilder
 		{
 			Fill(u);
 		}
-		return Fill(c, "go_tip:t_tip");
+		Fill(c, "go_tip:t_tip");
+		Hide(c.btn_fold, c.btn_out, c.btn_help);
+		return c;
 	}
 
 	static Component PKPlay()
@@ -136,7 +136,9 @@ public static class SceneBuilder
 			}
 			Fill(u);
 		}
-		return Fill(c, "goBtn:btnText", "goBtn", "goHelp");
+		Fill(c, "goBtn:btnText", "goBtn", "goHelp");
+		Hide(c.goFTE);
+		return c;
 	}
 
 	static Component PGResult()
@@ -206,6 +208,7 @@ public static class SceneBuilder
 		s.maxValue = 2;
 		s.value = 1;
 		c.toogleTest.isOn = true;
+		Hide(c.btn_fold, c.btn_out, c.btn_help, c.btnNext);
 		return c;
 	}
 
@@ -215,6 +218,15 @@ public static class SceneBuilder
 		GameObject go = new GameObject(name);
 		go.SetActive(false);
 		return Comp<T>(go);
+	}
+
+	// Objects that the code shows only when they apply are hidden in their prefabs.
+	static void Hide(params GameObject[] gos)
+	{
+		foreach (GameObject go in gos)
+		{
+			go.SetActive(false);
+		}
 	}
 
 	static T Asset<T>(string path, T c) where T : Component

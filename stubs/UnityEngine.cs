@@ -793,7 +793,8 @@ namespace UnityEngine
 
 		public static void LogError(object message)
 		{
-			UnityHost.Log(message == null ? "Null" : message.ToString(), LogType.Error);
+			// As Unity does, an error carries the caller's stack trace.
+			UnityHost.Log(message == null ? "Null" : message.ToString(), LogType.Error, new System.Diagnostics.StackTrace(1, true).ToString().TrimEnd());
 		}
 	}
 
