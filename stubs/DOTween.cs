@@ -6,14 +6,11 @@ namespace DG.Tweening
 {
 	public enum LogBehaviour
 	{
-		Default,
-		Verbose,
 		ErrorsOnly
 	}
 
 	public enum RotateMode
 	{
-		Fast,
 		FastBeyond360
 	}
 
@@ -95,8 +92,8 @@ namespace DG.Tweening
 			return DOTween.Add(target, false, true, target.localPosition, new Vector3(0, endValue, 0), duration);
 		}
 
-		// Every mode turns the Euler angles linearly, as FastBeyond360 does.
-		public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
+		// Turns the Euler angles linearly, as FastBeyond360 does.
+		public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration, RotateMode mode)
 		{
 			return DOTween.Add(target, true, false, target.localEulerAngles, endValue, duration);
 		}

@@ -1,5 +1,4 @@
-// Stand-in for game-centre sign-in and leaderboards (RennoTo.Social): keeps the best score per board and logs each call.
-using System.Collections.Generic;
+// Stand-in for game-centre sign-in and leaderboards (RennoTo.Social): logs each call.
 using UnityEngine;
 
 namespace RennoTo.Social
@@ -7,8 +6,6 @@ namespace RennoTo.Social
 	public class KGameSocial
 	{
 		private static KGameSocial _instance;
-
-		public readonly Dictionary<string, int> bestScores = new Dictionary<string, int>();
 
 		public static KGameSocial GetInstance()
 		{
@@ -26,12 +23,7 @@ namespace RennoTo.Social
 
 		public void UpdateScore(int score, string board)
 		{
-			int best;
-			if (!bestScores.TryGetValue(board, out best) || score > best)
-			{
-				bestScores[board] = best = score;
-			}
-			Debug.Log("GameSocial score " + score + " on " + board + ", best " + best);
+			Debug.Log("GameSocial score " + score + " on " + board);
 		}
 
 		public void ShowGamecenter()

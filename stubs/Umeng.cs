@@ -1,4 +1,4 @@
-// Stand-in for the Umeng analytics SDK (Umeng.Analytics): logs events, keeps what it is given, reads online config params from the JSON file that UMENG_CONFIG names.
+// Stand-in for the Umeng analytics SDK (Umeng.Analytics): logs events and calls, reads online config params from the JSON file that UMENG_CONFIG names.
 using System;
 using System.IO;
 using System.Text.Json;
@@ -8,9 +8,6 @@ namespace Umeng
 {
 	public static class Analytics
 	{
-		public static string appKey;
-		public static string channelId;
-
 		public static void Event(string name)
 		{
 			Debug.Log("Umeng Event " + name);
@@ -18,8 +15,6 @@ namespace Umeng
 
 		public static void StartWithAppKeyAndChannelId(string key, string channel)
 		{
-			appKey = key;
-			channelId = channel;
 			Debug.Log("Umeng Start appKey:" + key + " channel:" + channel);
 		}
 

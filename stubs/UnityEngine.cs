@@ -78,11 +78,12 @@ namespace UnityEngine
 			}
 		}
 
-		public static void Run(float seconds, float dt = 0.05f)
+		// Runs frames of 0.05 s for that much game time.
+		public static void Run(float seconds)
 		{
 			double end = now + seconds;
 			while (now < end - Eps)
-				Frame((float)Math.Min(dt, end - now));
+				Frame((float)Math.Min(0.05f, end - now));
 		}
 
 		public static void Pause(float seconds)
@@ -551,11 +552,6 @@ namespace UnityEngine
 			UnityHost.invokes.Add(new Invocation { owner = this, method = mi, name = methodName, due = UnityHost.now + time, repeat = repeatRate });
 		}
 
-		public void CancelInvoke()
-		{
-			UnityHost.invokes.RemoveAll(i => ReferenceEquals(i.owner, this));
-		}
-
 		public void CancelInvoke(string methodName)
 		{
 			UnityHost.invokes.RemoveAll(i => ReferenceEquals(i.owner, this) && i.name == methodName);
@@ -718,7 +714,6 @@ namespace UnityEngine
 	public static class Time
 	{
 		public static float deltaTime { get; internal set; }
-		public static float time => (float)UnityHost.now;
 		public static float realtimeSinceStartup => (float)UnityHost.now;
 	}
 

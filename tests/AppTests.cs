@@ -355,7 +355,7 @@ public class AppTests : SceneTest
         Assert.Equal("Art/Sprite/pk/front", Get<Image>("KTest/item/imgBg").sprite.name);
 
         Open("PTest");
-        Assert.Matches(@"^\d\r?\n\d\r?\n\d+  list: \[(\d+,){4}\d+\]", Printed());
+        Assert.Matches(@"^1\r?\n1\r?\n5  list: \[1,1,2,2,3\]\r?\n", Printed());
 
         Open("KAudioTest");
         Do("call KAudioTest OnBtnClick PlayM", "call KAudioTest OnBtnClick StopM");
@@ -380,26 +380,19 @@ public class AppTests : SceneTest
         Open();
         PopHeard heard = new PopHeard();
         KFacade.GetInstance().RegisterMediator(heard);
-        try
-        {
-            string name = new string("about".ToCharArray());
-            KFacade.GetInstance().SendNotice("kmoo.notice.push_menu", new MenuAction(name, null));
-            Do("wait 0.1", "back");
-            Assert.True(Exists(Menu));
-            Assert.True(Exists("App/menus/about"));
-            Assert.False(UnityHost.QuitRequested);
-            Do("call App/menus/about Close");
-            Assert.Same(name, heard.body);
-            Assert.False(Exists("App/menus/about"));
-            Do("push nope");
-            Assert.Contains("no menu nope", Printed());
-            Do("back");
-            Assert.True(UnityHost.QuitRequested);
-        }
-        finally
-        {
-            KFacade.GetInstance().RemoveMediator(heard.Name);
-        }
+        string name = new string("about".ToCharArray());
+        KFacade.GetInstance().SendNotice("kmoo.notice.push_menu", new MenuAction(name, null));
+        Do("wait 0.1", "back");
+        Assert.True(Exists(Menu));
+        Assert.True(Exists("App/menus/about"));
+        Assert.False(UnityHost.QuitRequested);
+        Do("call App/menus/about Close");
+        Assert.Same(name, heard.body);
+        Assert.False(Exists("App/menus/about"));
+        Do("push nope");
+        Assert.Contains("no menu nope", Printed());
+        Do("back");
+        Assert.True(UnityHost.QuitRequested);
     }
 
     [Fact]

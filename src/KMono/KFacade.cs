@@ -14,18 +14,13 @@ namespace KMono
 	{
 		public string Name { get; private set; }
 		public object Body { get; private set; }
-		public string Type { get; private set; }
+		// Nothing sends a notice with a type.
+		public string Type { get; }
 
-		public Notice(string name, object body = null, string type = null)
+		public Notice(string name, object body = null)
 		{
 			Name = name;
 			Body = body;
-			Type = type;
-		}
-
-		public override string ToString()
-		{
-			return "Notice Name:" + Name + " Body:" + Body + " Type:" + Type;
 		}
 	}
 
@@ -61,10 +56,6 @@ namespace KMono
 		}
 
 		public virtual void OnRegister()
-		{
-		}
-
-		public virtual void OnRemove()
 		{
 		}
 
@@ -120,7 +111,6 @@ namespace KMono
 
 		private readonly List<Observer> observers = new List<Observer>();
 		private readonly List<KProxy> proxies = new List<KProxy>();
-		private readonly Dictionary<string, KViewController> mediators = new Dictionary<string, KViewController>();
 
 		public static KFacade GetInstance()
 		{
@@ -132,9 +122,9 @@ namespace KMono
 			GetInstance();
 		}
 
-		public void SendNotice(string name, object body = null, string type = null)
+		public void SendNotice(string name, object body = null)
 		{
-			INotice notice = new Notice(name, body, type);
+			INotice notice = new Notice(name, body);
 			foreach (Observer o in observers.FindAll((o) => o.name == name))
 			{
 				// One removed by an earlier handler of this notice no longer hears it.
@@ -155,29 +145,13 @@ namespace KMono
 			observers.RemoveAll((o) => o.owner == owner);
 		}
 
-		/// <summary>
-		/// One of the same name is removed first.
-		/// </summary>
 		public void RegisterMediator(KViewController vc)
 		{
-			RemoveMediator(vc.Name);
-			mediators[vc.Name] = vc;
 			foreach (string name in vc.NoticeList())
 			{
 				AddObserver(name, vc, vc.HandleNotice);
 			}
 			vc.OnRegister();
-		}
-
-		public void RemoveMediator(string name)
-		{
-			KViewController vc;
-			if (mediators.TryGetValue(name, out vc))
-			{
-				mediators.Remove(name);
-				RemoveObservers(vc);
-				vc.OnRemove();
-			}
 		}
 
 		/// <summary>
@@ -192,7 +166,6 @@ namespace KMono
 			}
 			else
 			{
-				proxies[i].OnRemove();
 				proxies[i] = proxy;
 			}
 			proxy.OnRegister();

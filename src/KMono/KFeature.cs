@@ -58,19 +58,9 @@ namespace KMono.Feature
 
 	public class KBaseViewController<C,D,N> : KMonoController
 	{
-		protected C cfgProxy
-		{
-			get { return KFacade.GetInstance().GetProxy<KBaseProxy<C,D,N>>().cfgProxy; }
-		}
-
 		protected D dataProxy
 		{
 			get { return KFacade.GetInstance().GetProxy<KBaseProxy<C,D,N>>().dataProxy; }
-		}
-
-		protected N netProxy
-		{
-			get { return KFacade.GetInstance().GetProxy<KBaseProxy<C,D,N>>().netProxy; }
 		}
 
 		/// <summary>
