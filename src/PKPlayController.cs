@@ -264,6 +264,7 @@ public class PKPlayController : GBaseController
         ShowUserActionButton(true);
         gameEnd = true;
         UpdateCurLevel();
+        UpdateSelectButtonStatus();
     }
 
     protected void StartGame()
@@ -291,6 +292,8 @@ public class PKPlayController : GBaseController
 
         // The main loop starts after a 100 ms timeout rather than at once.
         userMgr.SetCurUserStartTurn();
+        userMgr.curScore = 0;
+        scoreText.ResetTargetInt(0);
         UpdateUIShow();
 
         KCoroutines.SetTimeout(()=>

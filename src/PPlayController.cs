@@ -1063,15 +1063,15 @@ public class UserItem:KMono.KMono{
 
 					}
 
+					AutoPlayerSelect(tmp,engine.curOutNum);
+
+					ShowButton(false,true);
+
 					if(hcnt==MAX_HELP){
 
 						ShowTipError("p9.help_disappear",1.5f);
 
 					}
-
-					AutoPlayerSelect(tmp,engine.curOutNum);
-
-					ShowButton(false,true);
 
 				}else if(has36){
 
@@ -1213,8 +1213,6 @@ public class UserItem:KMono.KMono{
 
 				GameAIOut();
 
-				curUser=curUser.next;
-
 				GameUpdate();
 
 
@@ -1230,6 +1228,8 @@ public class UserItem:KMono.KMono{
 				}
 
 
+
+				curUser=curUser.next;
 
 				KCoroutines.SetTimeout(GameLoop2,OUT_TIME*1000);
 

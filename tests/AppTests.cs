@@ -411,7 +411,7 @@ public class AppTests : SceneTest
         Assert.False(new KVersion("1.0.0").IsBiggerThan(new KVersion("1.0")));
         Assert.False(new KVersion("1.0.1").IsBiggerThan(new KVersion("1.0.2")));
         KLocale.ResetLan("en");
-        Assert.Equal("Pick a level from 1 to 5 and start. Score: 120", "pk.selectCard".LocaleString(5, 120));
+        Assert.Equal("Pick a level from 1 to 5 and start.", "pk.selectCard".LocaleString(5, 120));
         Assert.Equal("no.such.key", "no.such.key".LocaleString(1));
         Assert.Null(KJSON.ReadFile<UserVO>(Path.Combine(dataDir, "missing", "user.dat")));
     }

@@ -114,17 +114,18 @@ public class CardGameTests : SceneTest
         Assert.True(Get<Button>(K + "/goStart/btnMinus").enabled);
     }
 
-    // Level-1 games, each dealt afresh, until every check below has come up.
+    // Level-1 games, each dealt afresh, until every check below has come up (one ends with its turn score unpaid).
     [Fact]
     public void PkLevelOneGamesDealCheckPlaysAndScoreTurns()
     {
         Open();
         Do("call App/menus/main OnPKClick", "wait 1");
-        bool combine = false, smaller = false, aiOut = false, aiPass = false, turnWon = false;
-        for (int g = 0; g < 5 && !(smaller && aiOut && aiPass && turnWon); g++)
+        bool combine = false, smaller = false, aiOut = false, aiPass = false, turnWon = false, unpaid = false;
+        for (int g = 0; g < 20 && !(smaller && aiOut && aiPass && turnWon && unpaid); g++)
         {
             Do("wait 2", "call " + K + " OnClickStart");
             Assert.Equal("39", Txt(K + "/playShow/t_Number"));
+            Assert.Equal("0", Txt(K + "/playShow/scoreText"));
             Assert.All(Seats, s => Assert.Equal(5, Cards(s)));
             int expect = -1;
             while (MyTurn())
@@ -167,11 +168,13 @@ public class CardGameTests : SceneTest
                 expect = gain < 0 ? -1 : score + pot + gain;
             }
             Assert.Equal("0", Txt(K + "/playShow/t_Number"));
+            unpaid |= Get<KTyingText>(K + "/playShow/scoreText").targetInt > 0;
             Assert.Equal(0, Find(K + "/userPlayer/dragContainer/cardContainer").transform.childCount);
         }
-        Assert.True(combine && smaller && aiOut && aiPass && turnWon);
+        Assert.True(combine && smaller && aiOut && aiPass && turnWon && unpaid);
         Do("wait 2", "call " + K + " OnClickStart");
         Assert.Equal("39", Txt(K + "/playShow/t_Number"));
+        Assert.Equal("0", Txt(K + "/playShow/scoreText"));
     }
 
     // Fresh screens at the top unlocked level until a win earns the surprise; each game's outcome is checked against user.dat.
@@ -203,6 +206,7 @@ public class CardGameTests : SceneTest
             Assert.Equal(lv + (won ? 1 : 0), after.pkLevel);
             Assert.Equal(won ? s[0] : 0, after.GetPKScore(lv));
             Assert.Equal(after.GetPKScore(lv).ToString(), Txt(K + "/goStart/tScore"));
+            Assert.Equal(won, Get<Button>(K + "/goStart/btnAdd").enabled);
             Assert.Equal(earned, after.surprised);
             Printed();
         }

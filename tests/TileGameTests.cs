@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using RennoTo.Util;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -58,6 +59,9 @@ public class TileGameTests : SceneTest
         return po;
     }
 
+    bool lastHelp;
+
+    // Plays each hand out; checks the sound of each computer seat after the player, and the last-help tip once help counts.
     void PlayP9()
     {
         for (int i = 0; i < 100 && !On(P9 + "btn_start"); i++)
@@ -66,6 +70,7 @@ public class TileGameTests : SceneTest
             {
                 List<string> hand = Tiles(Hand9);
                 int n = Tiles(P9 + "west/cardContainer").Count;
+                string[] after = new[] { "east", "west" }.Where(s => Tiles(P9 + s + "/cardContainer").Count == 0).ToArray();
                 Do("call App/menus/play OnClickHelp", "wait 0.2");
                 if (n == 0)
                 {
@@ -74,6 +79,13 @@ public class TileGameTests : SceneTest
                 else if (On(P9 + "btn_out"))
                 {
                     Assert.Equal(n, hand.Count(p => Y(p) > 100));
+                    if (!lastHelp && Num(P9 + "player/scoreCol/t_score") > 200)
+                    {
+                        Do(Enumerable.Repeat("call App/menus/play OnClickHelp", 10).ToArray());
+                        Assert.True(On(P9 + "go_tip") && On(P9 + "btn_out"));
+                        Assert.Equal("That was your last help for this game.", Text(P9 + "go_tip/t_tip"));
+                        lastHelp = true;
+                    }
                 }
                 else
                 {
@@ -85,6 +97,9 @@ public class TileGameTests : SceneTest
                 }
                 Assert.False(Player.isTurn);
                 Assert.DoesNotContain("SHIT", Printed());
+                Do("wait " + (0.8 * after.Length + 0.4));
+                string[] sfx = Printed().Split('\n').Where(l => l.StartsWith("audio play Audio/")).Select(l => l.Substring(17).Trim()).ToArray();
+                Assert.Equal(after.Select(s => Id(Tiles(P9 + s + "/cardContainer")[0]) == 0 ? "fold" : "out"), sfx);
             }
             Do("wait 0.5");
         }
@@ -139,6 +154,7 @@ public class TileGameTests : SceneTest
     [Fact]
     public void P9ScoreRuleDrawsBankerWinsAndOtherWinsOverHands()
     {
+        KJSON.WriteFile(Path.Combine(dataDir, "user.dat"), new UserVO { p9Score = 300 });
         Open();
         Do("call App/menus/main OnPai9Click", "wait 1");
         int banker = 0;
@@ -156,6 +172,7 @@ public class TileGameTests : SceneTest
             banker = Scored(banker, before);
         }
         Assert.Equal(3, seen.Count);
+        Assert.True(lastHelp);
     }
 
     // Plays a P5 game to its end; in step mode each trick's float and ticks are checked.
