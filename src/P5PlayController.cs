@@ -152,6 +152,7 @@ public class P5PlayController :GBaseController {
 			{
 				curMaxOut.isFold = true;
 			}
+			UpdateEngineFlag();
 		} else {
 			int isFold = curMaxOut.isFold?1:0;
 			// Searches the hand for a play that beats the current highest; when one exists the
@@ -198,6 +199,7 @@ public class P5PlayController :GBaseController {
 		if(user == curFirstUser)
 		{
 			curMaxOut = user.paiOut;
+			curMaxOut.isFold = true;
 			curMaxUser = user;
 		} else {
 			int isFold = curMaxOut.isFold?1:0;

@@ -126,6 +126,7 @@ public class P5UserItem :KMono.KMono{
 			idx = cardRemain;
 		}
 		item.transform.SetParent (itemContainer);
+		item.transform.SetSiblingIndex (idx);
 		itemList.Insert (idx, item);
 		UpdateItemIndex ();
 		cardRemain = itemList.Count;

@@ -613,6 +613,21 @@ namespace UnityEngine
 				UnityHost.Deactivate(gameObject);
 		}
 
+		/// <summary>
+		/// Moves it to that place among its parent's children (or the scene roots); an index past
+		/// either end is clamped.
+		/// </summary>
+		public void SetSiblingIndex(int index)
+		{
+			if (parent != null)
+			{
+				parent.children.Remove(this);
+				parent.children.Insert(Math.Clamp(index, 0, parent.children.Count), this);
+			}
+			else if (UnityHost.roots.Remove(gameObject))
+				UnityHost.roots.Insert(Math.Clamp(index, 0, UnityHost.roots.Count), gameObject);
+		}
+
 		internal void Attach(Transform p)
 		{
 			parent = p;

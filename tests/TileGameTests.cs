@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -16,6 +17,14 @@ public class TileGameTests : SceneTest
     static UserItem Player => Get<PPlayController>("App/menus/play").player;
 
     static P5UserItem User => Get<P5UserItem>(P5 + "user");
+
+    static bool[] Picked(List<string> hand) => hand.Select(p => Get<PNewItem>(p).selected).ToArray();
+
+    // A non-public field, for what the screen does not show.
+    static T Inner<T>(object o, string name) => (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
+
+    // How many of this red tile the engine counts as not yet played.
+    static int Unplayed(int id) => Inner<List<int>>(User.engine, "rFlagList").Count(c => c == id);
 
     static List<string> Tiles(string box)
     {
@@ -158,7 +167,13 @@ public class TileGameTests : SceneTest
         Assert.Equal(3, seen.Count);
     }
 
-    // Plays a P5 game to its end; in step mode each trick's float and ticks are checked.
+    // Every other lead, from the first game's second, is a fold of the best tile; the others play
+    // the weakest red tile.
+    bool fold = true;
+
+    // Plays a P5 game to its end; in step mode each trick's float and ticks are checked. A led
+    // fold stays the round's highest play, folded, till east beats it face up; a red tile led is
+    // off the engine's unplayed list.
     void PlayP5(HashSet<string> seen)
     {
         List<int>[] table = null;
@@ -172,13 +187,19 @@ public class TileGameTests : SceneTest
                 int n = Tiles(P5 + "west/outContainer").Count, m = hand.Count - n;
                 if (n == 0)
                 {
-                    Do("tap " + hand[m - 1], "call App/menus/p5play OnClick_Out");
+                    fold = !fold;
+                    string t = fold ? hand[0] : hand.LastOrDefault(p => Id(p) < 13) ?? hand[m - 1];
+                    int id = Id(t), left = Unplayed(id);
+                    Do("tap " + t, "call App/menus/p5play OnClick_" + (fold ? "Fold" : "Out"));
+                    Assert.Equal(fold || id > 12 ? left : left - 1, Unplayed(id));
+                    Assert.True(!fold || Inner<PaiOut>(Get<P5PlayController>("App/menus/p5play"), "curMaxOut").isFold);
                 }
                 else
                 {
                     if (m > 0)
                     {
-                        Do(hand.Skip(m - 1).Select(p => "tap " + p).ToArray());
+                        Do("tap " + hand[m - 1] + " " + hand[hand.Count - 1]);
+                        Assert.Equal(hand.Select((p, j) => j >= m - 1), Picked(hand));
                         Assert.Equal("You selected more cards than the play on the table.", Text(P5 + "go_tip/t_tip"));
                         Do("tap " + hand[m - 1]);
                         seen.Add("more");
@@ -203,6 +224,7 @@ public class TileGameTests : SceneTest
                 }
                 table = Seats5.Select(s => Tiles(P5 + s + "/outContainer").Select(Id).ToList()).ToArray();
                 Assert.All(table, Assert.NotEmpty);
+                Assert.False(n == 0 && fold && table[1][0] == 0);
             }
             if (On(P5 + "btnNext"))
             {
@@ -234,12 +256,13 @@ public class TileGameTests : SceneTest
         Assert.Equal(User.cardList, hand.Select(Id));
         Assert.All(Tiles(P5 + "east/itemContainer").Concat(Tiles(P5 + "west/itemContainer")), p => Assert.Equal(0, Id(p)));
         Assert.Equal(10, Tiles(P5 + "east/itemContainer").Count + Tiles(P5 + "west/itemContainer").Count);
-        Do("tap " + hand[0], "tap " + hand[3], "tap " + hand[4]);
+        Do("tap " + hand[0], "tap " + hand[3] + " " + hand[4]);
+        Assert.Equal(new[] { true, false, false, true, true }, Picked(hand));
         Assert.Equal(Wrong, Text(P5 + "go_tip/t_tip"));
         Do("call App/menus/p5play OnClick_Out");
         Assert.True(User.isTurn);
         Assert.Equal(Wrong, Text(P5 + "go_tip/t_tip"));
-        Do("tap " + hand[0], "tap " + hand[3], "tap " + hand[4]);
+        Do("tap " + hand[0], "tap " + hand[4] + " " + hand[3]);
         HashSet<string> seen = new HashSet<string>();
         PlayP5(seen);
         int ticks = Enumerable.Range(0, 3).Sum(s => Num(P5 + "pSender/goInfo/tick" + s));
