@@ -610,18 +610,12 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// Moves it to that place among its parent's children (or the scene roots); an index past
-		/// either end is clamped.
+		/// Moves it to that place among its parent's children; an index past either end is clamped.
 		/// </summary>
 		public void SetSiblingIndex(int index)
 		{
-			if (parent != null)
-			{
-				parent.children.Remove(this);
-				parent.children.Insert(Math.Clamp(index, 0, parent.children.Count), this);
-			}
-			else if (UnityHost.roots.Remove(gameObject))
-				UnityHost.roots.Insert(Math.Clamp(index, 0, UnityHost.roots.Count), gameObject);
+			parent.children.Remove(this);
+			parent.children.Insert(Math.Clamp(index, 0, parent.children.Count), this);
 		}
 
 		internal void Attach(Transform p)
