@@ -36,11 +36,13 @@ public class AppMgr : BaseAppMgr
 	{
 		SystemLanguage sl = Application.systemLanguage;
 		
-		// Every language except Chinese falls back to "en"; "zs" is the locale name KLocale
-		// expects for Chinese.
+		// Every language except Chinese (generic, simplified or traditional) falls back to "en";
+		// "zs" is the locale name KLocale expects for Chinese.
 		string locale="en";
 		switch (sl) {
 		case SystemLanguage.Chinese:
+		case SystemLanguage.ChineseSimplified:
+		case SystemLanguage.ChineseTraditional:
 			locale = "zs";
 			break;
 		}

@@ -325,7 +325,7 @@ public class PKUserItem : KMono.KMono
 
         UpdateCards();
 
-        // Selection is enabled again only after 120 seconds.
+        // Selection is enabled again after 120 ms (SetTimeout takes milliseconds).
         KCoroutines.SetTimeout(()=>{
             this.selectAble = true;
         }, 120f);

@@ -69,9 +69,8 @@ public class KToggleSet : KMono.KMono
 			ct.gameObject.SetActive(true);
 
 			// Spreads children evenly from startAngle to endAngle; with 3 children and 0 to 90
-			// they sit at 0, 45 and 90 degrees. The step uses integer division, and a single child
-			// divides by zero.
-			float ang = startAngle + (endAngle - startAngle)/(cc - 1) * i;
+			// they sit at 0, 45 and 90 degrees. A single child sits at startAngle.
+			float ang = startAngle + (endAngle - startAngle) * 1f / Mathf.Max(cc - 1, 1) * i;
 			ang = (float)(ang * Math.PI / 180);
 			pos.y = radius *Mathf.Sin(ang);	
 			pos.x = radius * Mathf.Cos(ang);
@@ -100,7 +99,8 @@ public class KToggleSet : KMono.KMono
 			ct.DOLocalMove(pos,duration);
 		});
 		
-		KCoroutines.SetTimeout(()=>{
+		// Kept as the pending timer, so a Show or a destroy before it fires cancels it.
+		autoHideObject = KCoroutines.SetTimeout(()=>{
 			DoEveryChild((i,ct)=>{
 				ct.gameObject.SetActive(false);
 			});
@@ -123,7 +123,7 @@ public class KToggleSet : KMono.KMono
 	
 	void OnDestroy()
 	{
-		// Stops a pending auto-hide so it cannot run on a destroyed object.
+		// Stops a pending auto-hide or hide so it cannot run on a destroyed object.
 		KCoroutines.ClearTimeout(this.autoHideObject);
 	}
 }

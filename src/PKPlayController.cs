@@ -155,7 +155,8 @@ public class PKPlayController : GBaseController
 
     /// <summary>
     /// One pass per turn: deal or prompt, poll every 0.1 s until the user manager reports a change,
-    /// apply it, then pause 1 s. ForceStop ends it by setting gameEnd.
+    /// apply it, then pause 1 s. ForceStop ends it by setting gameEnd; a game's end stops it before
+    /// the pause, so a Start within that second cannot resume it beside the new game's loop.
     /// </summary>
     protected IEnumerator MainLoop()
     {
@@ -170,6 +171,10 @@ public class PKPlayController : GBaseController
             {
                 userChanged = false;
                 UserHadOutCard();
+            }
+            if(gameEnd)
+            {
+                break;
             }
             yield return new WaitForSeconds(1.0f);
         }

@@ -105,9 +105,8 @@ public class UserItem:KMono.KMono{
 
 
 		/// <summary>
-		/// Always removes child 0 while looping a snapshot of the count, because Destroy is
-		/// deferred to frame end; the count taken first bounds the loop so every original child is
-		/// hit once.
+		/// Removes child i while looping a snapshot of the count: Destroy is deferred to frame end,
+		/// so the children keep their indexes and every original child is hit once.
 		/// </summary>
 		public void GameStart(){
 
@@ -115,7 +114,7 @@ public class UserItem:KMono.KMono{
 
 			for(int i=0;i<cnt;i++){
 
-				GameObject go=cardContainer.transform.GetChild(0).gameObject;
+				GameObject go=cardContainer.transform.GetChild(i).gameObject;
 
 				GameObject.Destroy(go);
 

@@ -739,7 +739,9 @@ namespace UnityEngine
 	{
 		Chinese,
 		English,
-		Unknown
+		Unknown,
+		ChineseSimplified,
+		ChineseTraditional
 	}
 
 	public static class Application
@@ -754,8 +756,13 @@ namespace UnityEngine
 		{
 			get
 			{
-				string n = CultureInfo.CurrentUICulture.Name;
-				return n.StartsWith("zh") ? SystemLanguage.Chinese : n.StartsWith("en") ? SystemLanguage.English : SystemLanguage.Unknown;
+				// A device reports Chinese by its script: traditional (zh-Hant, zh-TW, zh-HK) or simplified.
+				CultureInfo c = CultureInfo.CurrentUICulture;
+				if (c.Name.StartsWith("zh"))
+				{
+					return c.Name.StartsWith("zh-Hant") || c.Parent.Name == "zh-Hant" ? SystemLanguage.ChineseTraditional : SystemLanguage.ChineseSimplified;
+				}
+				return c.Name.StartsWith("en") ? SystemLanguage.English : SystemLanguage.Unknown;
 			}
 		}
 

@@ -66,6 +66,9 @@ public class AppTests : SceneTest
         Open();
         Assert.Contains("AppMgr ... locale: zs", Printed());
         Assert.Equal("退出游戏", "exit.title".LocaleString());
+        CultureInfo.CurrentUICulture = new CultureInfo("zh-TW");
+        Open();
+        Assert.Contains("AppMgr ... locale: zs", Printed());
     }
 
     [Fact]
@@ -322,6 +325,12 @@ public class AppTests : SceneTest
         Assert.True(anyShown());
         Do("call " + Set + " OnClick", "wait 0.5");
         Assert.False(anyShown());
+        // A set of one child shows it at startAngle.
+        GameObject.DestroyImmediate(box.GetChild(2).gameObject);
+        GameObject.DestroyImmediate(box.GetChild(1).gameObject);
+        Do("call " + Set + " OnClick", "wait 0.5");
+        Assert.True(box.GetChild(0).gameObject.activeSelf);
+        Assert.Equal(100f, box.GetChild(0).localPosition.x, 2);
     }
 
     [Fact]

@@ -175,6 +175,16 @@ public class CardGameTests : SceneTest
         Do("wait 2", "call " + K + " OnClickStart");
         Assert.Equal("39", Txt(K + "/playShow/t_Number"));
         Assert.Equal("0", Txt(K + "/playShow/scoreText"));
+        // Started again within a second of the end, the last game's loop stays stopped: each turn is played once.
+        for (int g = 0; g < 3; g++)
+        {
+            while (MyTurn())
+            {
+                PlayTurn();
+            }
+            Do("call " + K + " OnClickStart");
+            Assert.Equal("39", Txt(K + "/playShow/t_Number"));
+        }
     }
 
     // Fresh screens at the top unlocked level until a win earns the surprise; each game's outcome is checked against user.dat.
