@@ -184,7 +184,7 @@ public class PGUserItem : KMono.KMono
     /// </summary>
     private IEnumerator C_OpenCards()
     {
-        float timeGap = 0.33333334f;
+        float timeGap = 1f / 3f;
         yield return new WaitForSeconds(timeGap * 2f * this.showTimeIndex + 0.01f);
         for (int i = 0; i < paiList.Length; i++)
         {
@@ -201,7 +201,7 @@ public class PGUserItem : KMono.KMono
                 this.SetCV(c1, this.userData.cardV1, this.userData.flagV1);
 
                 yield return new WaitForSeconds(timeGap);
-                RennoTo.KAudio.PlaySFX("open_card", 0ul);
+                RennoTo.KAudio.PlaySFX("open_card");
             }
         }
         this.SetCV(c2, this.userData.cardV2, this.userData.flagV2);
@@ -433,7 +433,7 @@ public class PGPlayController : GBaseController
                 {
                     // The help button appears 4 s after dealing, and only when the first-time
                     // guide is hidden.
-                    DelayShowHelpBtn(2+2);
+                    DelayShowHelpBtn(4);
                 }
 
                 // The hands are dealt before the AI arranges its cards, and AutoCalcAI works on
@@ -555,10 +555,10 @@ public class PGPlayController : GBaseController
                 nState = 1;
                 Umeng.Analytics.Event("EVT_PG_START");
 
-                RennoTo.KAudio.PlaySFX("open1", 0ul);
+                RennoTo.KAudio.PlaySFX("open1");
                 break;
             case 1:
-                RennoTo.KAudio.PlaySFX("open2", 0ul);
+                RennoTo.KAudio.PlaySFX("open2");
                 CancelInvoke("ShowHelpBtn");
                 nState = 2;
                 break;

@@ -288,7 +288,7 @@ public class PKUserItem : KMono.KMono
         this.selectResult = null;
         this.selectAble = false;
 
-        RennoTo.KAudio.PlaySFX("fold", 0ul);
+        RennoTo.KAudio.PlaySFX("fold");
     }
 
     public void OutCard(SearchResult sr = null)
@@ -308,7 +308,7 @@ public class PKUserItem : KMono.KMono
         this.userData.RemoveCardByIdx(sr.indexs);
         UpdateCards();
 
-        RennoTo.KAudio.PlaySFX("out", 0ul);
+        RennoTo.KAudio.PlaySFX("out");
     }
 
     public void SendCard(PKEngine engine)

@@ -40,11 +40,11 @@ public class PGResultController : GBaseController
         PGUser user = engine.GetUser(0);
         if (user.isWin)
         {
-            RennoTo.KAudio.PlaySFX("win", 0ul);
+            RennoTo.KAudio.PlaySFX("win");
         }
         else
         {
-            RennoTo.KAudio.PlaySFX("fail", 0ul);
+            RennoTo.KAudio.PlaySFX("fail");
         }
     }
 

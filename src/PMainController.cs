@@ -30,8 +30,6 @@ public class PMainController : GBaseController
 		KADS.Instance.ShowAD(true);
     }
 
-    static Action<int,string> bb;
-
     protected void CheckPlat()
     {
         // Only on the CN platform outside the editor; the remote flags default to true, so those

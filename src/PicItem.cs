@@ -28,9 +28,8 @@ public class PicItem : MonoBehaviour
     {
         if (autoPic)
         {
-            // Chooses a picture from 1 to MAX_ID, assuming KRand.RandInt(n) returns 0 to n-1.
-            int x = KRand.RandInt(MAX_ID) + 1;
-            this.picId = x;
+            // Chooses a picture from 1 to MAX_ID; KRand.RandInt(n) returns 0 to n-1.
+            this.picId = KRand.RandInt(MAX_ID) + 1;
         }
     }
 
