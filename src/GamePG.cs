@@ -59,7 +59,7 @@ public class PGUserItem : KMono.KMono
 
     void Start()
     {
-        this.SetStatus(0);
+        this.SetStatus(GConstant.PGStatus.WILL_START);
     }
 
     public void UpdateScore()
@@ -111,20 +111,20 @@ public class PGUserItem : KMono.KMono
     {
         switch (status)
         {
-            case 0:
+            case GConstant.PGStatus.WILL_START:
                 this.GameWillStart();
                 break;
-            case 1:
+            case GConstant.PGStatus.STARTED:
 
                 // The avatar id is copied into the user data when the hand is dealt, before the
                 // round is scored.
                 userData.imgId = this.picItem.picId;
                 this.GameStarted();
                 break;
-            case 2:
+            case GConstant.PGStatus.OPENED:
                 this.OpenCards();
                 break;
-            case 3:
+            case GConstant.PGStatus.RESULT:
                 this.ShowResult();
                 break;
         }
@@ -340,7 +340,7 @@ public class PGPlayController : GBaseController
         KADS.Instance.ShowAD(false, 15f);
 
         this.playerItem = this.userList[0];
-        this.SetPGStatus(0);
+        this.SetPGStatus(GConstant.PGStatus.WILL_START);
 
         this.RandBG();
     }
@@ -379,7 +379,7 @@ public class PGPlayController : GBaseController
         if (data == (object)"pgresult")
         {
             this.engine.CalcNextBanker();
-            this.SetPGStatus(0);
+            this.SetPGStatus(GConstant.PGStatus.WILL_START);
 
             dataProxy.userVO.SetPGScore(this.playerData.totalScore);
             RennoTo.Social.KGameSocial.GetInstance().UpdateScore(this.playerData.totalScore, "pgMax");
@@ -404,7 +404,7 @@ public class PGPlayController : GBaseController
         
         switch (this.status)
         {
-            case 0:
+            case GConstant.PGStatus.WILL_START:
 
                 this.ShowMenu(true);
 
@@ -422,7 +422,7 @@ public class PGPlayController : GBaseController
                 ShowButton();
 
                 break;
-            case 1:
+            case GConstant.PGStatus.STARTED:
 
                 btnText.text = KLocale.LocaleString("pg.OPEN");
                 ShowButtonDelay(2);
@@ -443,7 +443,7 @@ public class PGPlayController : GBaseController
                 this.engine.AutoCalcAI();
 
                 break;
-            case 2:
+            case GConstant.PGStatus.OPENED:
                 ShowMenu(false);
                 HideFTE();
                 goHelp.SetActive(false);
@@ -453,7 +453,7 @@ public class PGPlayController : GBaseController
                 // reveal.
                 Invoke("ShowResult", 5);
                 break;
-            case 3:
+            case GConstant.PGStatus.RESULT:
                 this.engine.RecordResult();
                 this.PushMenu("pgresult", this.engine);
                 break;
@@ -551,16 +551,16 @@ public class PGPlayController : GBaseController
         int nState = status;
         switch (status)
         {
-            case 0:
-                nState = 1;
+            case GConstant.PGStatus.WILL_START:
+                nState = GConstant.PGStatus.STARTED;
                 Umeng.Analytics.Event("EVT_PG_START");
 
                 RennoTo.KAudio.PlaySFX("open1");
                 break;
-            case 1:
+            case GConstant.PGStatus.STARTED:
                 RennoTo.KAudio.PlaySFX("open2");
                 CancelInvoke("ShowHelpBtn");
-                nState = 2;
+                nState = GConstant.PGStatus.OPENED;
                 break;
         }
         this.SetPGStatus(nState);
@@ -568,6 +568,6 @@ public class PGPlayController : GBaseController
 
     private void ShowResult()
     {
-        this.SetPGStatus(3);
+        this.SetPGStatus(GConstant.PGStatus.RESULT);
     }
 }

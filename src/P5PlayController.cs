@@ -140,7 +140,7 @@ public class P5PlayController :GBaseController {
 			KAudio.PlaySFX("error");
 			return;
 		}
-		int[] x = new int[4];
+		int[] x = new int[Pai5Engine.MAX_OUT];
 
 		// The leader sets the round's highest play; a single card the engine says cannot be played
 		// as a lead is marked folded.
@@ -194,7 +194,7 @@ public class P5PlayController :GBaseController {
 		}
 		
 		
-		int[] x = new int[4];
+		int[] x = new int[Pai5Engine.MAX_OUT];
 		// A leader who folds still sets the round's highest play and holder to their own cards.
 		if(user == curFirstUser)
 		{
@@ -306,7 +306,7 @@ public class P5PlayController :GBaseController {
 			// played, and only if the engine accepts it.
 			if (cnt == 1) {
 				ShowButton(true,true);
-			} else if(engine.cardCan_out(user.paiOut.outs) > 0 && cnt <= 4) {
+			} else if(engine.cardCan_out(user.paiOut.outs) > 0 && cnt <= Pai5Engine.MAX_OUT) {
 				ShowButton(false,true);
 			} else {
 				ShowTipError("EC_WRONG_COM");
@@ -433,7 +433,7 @@ public class P5PlayController :GBaseController {
 	/// </summary>
 	protected void SendCard(){
 		bool completeSend = true;
-		if (engine.cardRemain > 0 && curUser.cardRemain < 5) {
+		if (engine.cardRemain > 0 && curUser.cardRemain < Pai5Engine.MAX_CNT) {
 			completeSend = false;
 			int card = engine.popCard();
 			PNewItem item = pSender.InstantiatePNewItem();

@@ -27,9 +27,9 @@ public class P5UserItem :KMono.KMono{
 
 	void Awake () {
 		// cardList is fixed at five slots; unused slots hold 0, as UpdateItemIndex keeps it.
-		cardList = new int[5];
+		cardList = new int[Pai5Engine.MAX_CNT];
 		paiOut = default(PaiOut);
-		paiOut.Alloc(4);
+		paiOut.Alloc(Pai5Engine.MAX_OUT);
 		outList = new List<PNewItem>();
 		itemList = new List<PNewItem> ();
 		selectedList = new List<PNewItem> ();
@@ -93,7 +93,7 @@ public class P5UserItem :KMono.KMono{
 		int idx = 0;
 		// touts must list cards in the same order as the hand; cards are matched in one pass, and
 		// a hand card is selected only when it equals the next wanted card.
-		for (int i = 0; i < 5 && i < itemList.Count; i++)
+		for (int i = 0; i < Pai5Engine.MAX_CNT && i < itemList.Count; i++)
 		{
 			item = itemList[i];
 			if (item == null)
@@ -120,7 +120,7 @@ public class P5UserItem :KMono.KMono{
 	{
 		// The engine gives the sorted slot for the user; a computer hand just appends the card,
 		// since its cards are face down.
-		int idx = engine.insertCard (cardList,5,item.cardID);
+		int idx = engine.insertCard (cardList,Pai5Engine.MAX_CNT,item.cardID);
 		if(isAI)
 		{
 			idx = cardRemain;
@@ -161,7 +161,7 @@ public class P5UserItem :KMono.KMono{
 	//调整item 位置
 	protected void UpdateItemIndex()
 	{
-		for (int i = 0; i < 5; i++) {
+		for (int i = 0; i < Pai5Engine.MAX_CNT; i++) {
 			if(i < itemList.Count)
 			{
 				// For a computer seat the item shows the card the engine holds in each slot; for

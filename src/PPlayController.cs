@@ -146,7 +146,7 @@ public class UserItem:KMono.KMono{
 
 				// Centres the hand on x=0 at 80 units per tile, e.g. with 8 tiles index 0 gets
 				// (0-8+1)*80/2 = -280 and index 7 gets +280.
-				int x=(i*2-PaiEngine.BASE_CARD+1)*80/2;
+				int x=(i*2-PaiEngine.BASE_CARD+1)*PaiItem.CARD_WIDTH/2;
 
 				item.SetLocalPos(new Vector3(x,80,0));
 
@@ -202,7 +202,7 @@ public class UserItem:KMono.KMono{
 
 				// At most four selected tiles are copied; any extra selection is ignored, so
 				// callers check the selected count separately.
-				if(cnt>=4){
+				if(cnt>=PaiEngine.BASE_OUT_CARD){
 
 					break;
 
@@ -297,7 +297,7 @@ public class UserItem:KMono.KMono{
 
 					}
 
-					tx=(cnt*2-n+1)*80/2;
+					tx=(cnt*2-n+1)*PaiItem.CARD_WIDTH/2;
 
 					pos1.x=tx;
 
@@ -319,7 +319,7 @@ public class UserItem:KMono.KMono{
 
 					// Remaining tiles close up over the gaps left by the cnt tiles already moved
 					// out, recentred on newCardRemain.
-					tx=(outIndex*2-cnt*2-userData.newCardRemain+1)*80/2;
+					tx=(outIndex*2-cnt*2-userData.newCardRemain+1)*PaiItem.CARD_WIDTH/2;
 
 					pos1.x=tx;
 
@@ -861,7 +861,7 @@ public class UserItem:KMono.KMono{
 
 
 
-			int[] tmp=new int[4];
+			int[] tmp=new int[PaiEngine.BASE_OUT_CARD];
 
 			player.CreatOuts();
 
@@ -957,7 +957,7 @@ public class UserItem:KMono.KMono{
 
 			player.CreatOuts();
 
-			int[] tmp=new int[4];
+			int[] tmp=new int[PaiEngine.BASE_OUT_CARD];
 
 			int fold=0;
 
@@ -1011,7 +1011,7 @@ public class UserItem:KMono.KMono{
 
 		public void OnClickHelp(){
 
-			int[] tmp=new int[4];
+			int[] tmp=new int[PaiEngine.BASE_OUT_CARD];
 
 			int fold=0;
 
@@ -1505,7 +1505,7 @@ public class UserItem:KMono.KMono{
 
 
 
-			int[] tmp=new int[4];
+			int[] tmp=new int[PaiEngine.BASE_OUT_CARD];
 
 			player.CreatOuts(tmp);
 

@@ -140,7 +140,7 @@ public class Pai5Engine : PaiUtil
 		if (lian >= 2)
 		{
 			// Takes the first run of the longest length found by creatFlag.
-			cidx = searchIndex(cFlags,5,lian, 0);
+			cidx = searchIndex(cFlags,MAX_CNT,lian, 0);
 			po.SetCnt(lian);
 			if (lian >= 2)
 			{

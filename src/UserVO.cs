@@ -10,7 +10,7 @@ public class UserVO
 	public int pgMaxScore;
 	public int pgFTE;
 	public int p9Score = 200;
-	public int pgScore = 200;
+	public int pgScore = PGUser.START_SCORE;
 
 	public UserVO()
 	{
