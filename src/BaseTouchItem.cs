@@ -55,7 +55,7 @@ public class BaseTouchItem : KMono.KMono
 
     }
 
-    protected virtual void OnTouchedChanged(bool endTouch)
+    protected virtual void OnTouchedChanged(bool touched)
     {
 
     }

@@ -294,8 +294,8 @@ public class PHelpItem : MonoBehaviour
         KMono.KMonoTool.SetSpriteWithSize(this.img1, "Art/sprite/pai/" + c1, false);
         KMono.KMonoTool.SetSpriteWithSize(this.img2, "Art/sprite/pai/" + c2, false);
 
-        int flag = PGEngine.calcV(c1, c2);
-        KMono.KMonoTool.SetSpriteWithSize(this.imgB, "Art/Sprite/pai/b:b_" + flag, false);
+        int value = PGEngine.calcV(c1, c2);
+        KMono.KMonoTool.SetSpriteWithSize(this.imgB, "Art/Sprite/pai/b:b_" + value, false);
     }
 }
 public class PGPlayController : GBaseController

@@ -140,7 +140,7 @@ public class P5PlayController :GBaseController {
 			KAudio.PlaySFX("error");
 			return;
 		}
-		int[] x = new int[Pai5Engine.MAX_OUT];
+		int[] found = new int[Pai5Engine.MAX_OUT];
 
 		// The leader sets the round's highest play; a single card the engine says cannot be played
 		// as a lead is marked folded.
@@ -157,10 +157,10 @@ public class P5PlayController :GBaseController {
 			int isFold = curMaxOut.isFold?1:0;
 			// Searches the hand for a play that beats the current highest; when one exists the
 			// user's choice must beat it as well.
-			int searchResult = engine.searchCard(curMaxOut.outs, user.cardList, x, isFold, curMaxOut.cnt);
+			int searchResult = engine.searchCard(curMaxOut.outs, user.cardList, found, isFold, curMaxOut.cnt);
 			if (searchResult > 0) {
 				
-				result = engine.cardsCompare(user.paiOut.outs, x, curMaxOut.cnt);
+				result = engine.cardsCompare(user.paiOut.outs, found, curMaxOut.cnt);
 
 				if(result == 1)
 				{
@@ -172,7 +172,7 @@ public class P5PlayController :GBaseController {
 					Invoke ("ShowOutButton", OUT_TIME);
 					// Picks the beating cards found by the search for the player, then shows the
 					// buttons again after OUT_TIME.
-					AutoPlayerSelect(x, curMaxOut.cnt);
+					AutoPlayerSelect(found, curMaxOut.cnt);
 					KAudio.PlaySFX("error");
 					return;
 				}
@@ -194,7 +194,7 @@ public class P5PlayController :GBaseController {
 		}
 		
 		
-		int[] x = new int[Pai5Engine.MAX_OUT];
+		int[] found = new int[Pai5Engine.MAX_OUT];
 		// A leader who folds still sets the round's highest play and holder to their own cards.
 		if(user == curFirstUser)
 		{
@@ -203,13 +203,13 @@ public class P5PlayController :GBaseController {
 			curMaxUser = user;
 		} else {
 			int isFold = curMaxOut.isFold?1:0;
-			int searchResult = engine.searchCard(curMaxOut.outs, user.cardList, x, isFold, curMaxOut.cnt);
+			int searchResult = engine.searchCard(curMaxOut.outs, user.cardList, found, isFold, curMaxOut.cnt);
 			// A fold is refused while the hand holds a play that beats the highest, so folding is
 			// allowed only when nothing can beat it.
 			if (searchResult > 0) {
 				ShowTipError("EC_NEED_BIGGEST");
 				Invoke ("ShowOutButton", OUT_TIME);
-				AutoPlayerSelect(x, curMaxOut.cnt);
+				AutoPlayerSelect(found, curMaxOut.cnt);
 				KAudio.PlaySFX("error");
 				return;
 			}
@@ -372,11 +372,11 @@ public class P5PlayController :GBaseController {
 	}
 
 	protected void GameUpdate(){
-		P5UserItem curUser = user;
+		P5UserItem seat = user;
 		// Walks the three-seat ring once to update every seat's score.
 		for (int i = 0; i < 3; i++) {
-			pSender.UpdateTick (curUser.userData.curTick, curUser.sideId);
-			curUser = curUser.next;
+			pSender.UpdateTick (seat.userData.curTick, seat.sideId);
+			seat = seat.next;
 		}
 	}
 	

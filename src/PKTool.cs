@@ -199,8 +199,8 @@ public class PKTool
         int basePid = 0;
 
         char c;
-        int ii = 0;
-        int p, pp;
+        int startPid = 0;
+        int p, myPid;
 
         if (s.Length == count)
         {
@@ -230,18 +230,18 @@ public class PKTool
                 }
                 else
                 {
-                    pp = p - (c - 'A');
-                    if (ii == 0)
+                    myPid = p - (c - 'A');
+                    if (startPid == 0)
                     {
                         // This holds the shared rank-minus-offset and must not be 0. A first rank
                         // of 'A'+0 only works because ranks here are above zero.
-                        ii = pp;
+                        startPid = myPid;
                         basePid = p;
                     }
 
                     else
                     {
-                        if (pp != ii)
+                        if (myPid != startPid)
                         {
                             basePid = 0;
                             break;
@@ -375,7 +375,7 @@ public class PKTool
         int startPid = 0;
         int end = start + count;
 
-        int pid, tpid;
+        int cid, pid;
         char c;
         int checkPos = start - 1;
         int charPos = 0;
@@ -384,18 +384,18 @@ public class PKTool
             checkPos++;
             c = s[charPos];
 
-            pid = cards[checkPos];
-            tpid = GetPID(pid);
-            int myPid = tpid - (c - 'A'); //字符起始位置字段大小被确定下来  例如 A=5 B=6 C=7 对于字符 ABCDE(cccc) 或者 AABBCDE(ccccc) 只有一套字符来匹配
+            cid = cards[checkPos];
+            pid = GetPID(cid);
+            int myPid = pid - (c - 'A'); //字符起始位置字段大小被确定下来  例如 A=5 B=6 C=7 对于字符 ABCDE(cccc) 或者 AABBCDE(ccccc) 只有一套字符来匹配
 
             if (checkPos == start)
             {
-                if (tpid == 0) //首位 带x x(2) 填充物的匹配错误
+                if (pid == 0) //首位 带x x(2) 填充物的匹配错误
                     break;
                 startPid = myPid;
             }
 
-            if (tpid== 0)
+            if (pid== 0)
             {
                 //填充随便找一个 无效的就可以
                 

@@ -160,10 +160,10 @@ public class PaiUtil
 	}
 
 	/// <summary>
-	/// Writes into x (0s behind) the weakest play of count tiles from the sorted hand that beats
+	/// Writes into found (0s behind) the weakest play of count tiles from the sorted hand that beats
 	/// lastOuts[0..count), or any play when isFold is set, and returns 1; 0 when there is none.
 	/// </summary>
-	public int searchCard(int[] lastOuts, int[] cards, int[] x, int isFold, int count)
+	public int searchCard(int[] lastOuts, int[] cards, int[] found, int isFold, int count)
 	{
 		int n, r, best = -1, at = -1;
 		int beat = isFold > 0 ? NONE : playRank(lastOuts, count, out n);
@@ -185,10 +185,10 @@ public class PaiUtil
 		{
 			return 0;
 		}
-		setToZero(x, x.Length);
+		setToZero(found, found.Length);
 		for (int i = 0; i < count; i++)
 		{
-			x[i] = at >= 0 ? cards[at + i] : i < count / 2 ? 16 : 13;
+			found[i] = at >= 0 ? cards[at + i] : i < count / 2 ? 16 : 13;
 		}
 		return 1;
 	}
