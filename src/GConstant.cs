@@ -46,7 +46,7 @@ public class GConstant
     }
 
     /// <summary>
-    /// Durations for each round phase, presumably in seconds.
+    /// Durations for each round phase.
     /// </summary>
     public class Time
     {

@@ -158,7 +158,7 @@ public class KADS : MonoBehaviour
 		KDebug.Log("ShowInterstitialADTime cur:{0}, last:{1}, span:{2}",Time.realtimeSinceStartup,inAdTime,timespan);
 		if (Time.realtimeSinceStartup - inAdTime > timespan)
 		{
-			// Ignores the span passed in and always shows after a fixed 250 ms delay.
+			// The span only decides whether an ad is due; it then shows after a fixed 250 ms delay.
 			Real_ShowInterstitial (250f);
 			return true;
 		}

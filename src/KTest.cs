@@ -9,11 +9,11 @@ public class KTest : MonoBehaviour
 
     public PKCardItem item;
 
-    /// <summary>
-    /// Plays one set of cards, shuffles it and logs it.
-    /// </summary>
     PKEngine engine;
     // Use this for initialization
+    /// <summary>
+    /// Makes one set of cards, shuffles it and logs it.
+    /// </summary>
     void Start()
     {
 		T2();
