@@ -62,7 +62,7 @@ public class CardGameTests : SceneTest
     }
 
     // Waits for the player's turn; false once the game is over.
-    bool MyTurn()
+    bool WaitForMyTurn()
     {
         for (int i = 0; i < 200 && !On(K + "/goStart"); i++)
         {
@@ -128,7 +128,7 @@ public class CardGameTests : SceneTest
             Assert.Equal("0", Txt(K + "/playShow/scoreText"));
             Assert.All(Seats, s => Assert.Equal(5, Cards(s)));
             int expect = -1;
-            while (MyTurn())
+            while (WaitForMyTurn())
             {
                 PKUserItem me = Get<PKUserItem>(K + "/userPlayer");
                 int pot = Get<KTyingText>(K + "/playShow/scoreText").targetInt;
@@ -178,7 +178,7 @@ public class CardGameTests : SceneTest
         // Started again within a second of the end, the last game's loop stays stopped: each turn is played once.
         for (int g = 0; g < 3; g++)
         {
-            while (MyTurn())
+            while (WaitForMyTurn())
             {
                 PlayTurn();
             }
@@ -204,7 +204,7 @@ public class CardGameTests : SceneTest
             }
             Assert.Equal(lv.ToString(), Txt(K + "/goStart/tStartCards"));
             Do("call " + K + " OnClickStart");
-            while (MyTurn())
+            while (WaitForMyTurn())
             {
                 PlayTurn();
             }
@@ -365,7 +365,7 @@ public class CardGameTests : SceneTest
         Assert.True(Saved().pgScore < 0);
         Do("call App/menus/pghelp OnExitClick", "call " + G + " OnStartClick", "wait 1");
         Assert.False(Exists("App/menus/pghelp"));
-        Assert.Equal("200", Txt(G + "/user0/goldText"));
+        Assert.Equal(PGUser.START_SCORE.ToString(), Txt(G + "/user0/goldText"));
     }
 
     [Fact]
@@ -418,6 +418,6 @@ public class CardGameTests : SceneTest
         Assert.Equal(180, u[2].totalScore);
         u[2].totalScore = -1;
         Assert.True(u[2].ReFill());
-        Assert.Equal(200, u[2].totalScore);
+        Assert.Equal(PGUser.START_SCORE, u[2].totalScore);
     }
 }

@@ -107,7 +107,7 @@ public class TileGameTests : SceneTest
                 Assert.False(Player.isTurn);
                 Assert.DoesNotContain("SHIT", Printed());
                 Do("wait " + (0.8 * after.Length + 0.4));
-                string[] sfx = Printed().Split('\n').Where(l => l.StartsWith("audio play Audio/")).Select(l => l.Substring(17).Trim()).ToArray();
+                string[] sfx = Printed().Split('\n').Where(l => l.StartsWith("audio play Audio/")).Select(l => l.Substring("audio play Audio/".Length).Trim()).ToArray();
                 Assert.Equal(after.Select(s => Id(Tiles(P9 + s + "/cardContainer")[0]) == 0 ? "fold" : "out"), sfx);
             }
             Do("wait 0.5");
@@ -116,7 +116,7 @@ public class TileGameTests : SceneTest
     }
 
     // Checks lastWinScore and the totals against the rule and returns the next banker.
-    static int Scored(int banker, int[] before)
+    static int CheckScoresAndNextBanker(int banker, int[] before)
     {
         int[] t = Col("t_tick"), last = Col("t_last");
         int w = Array.IndexOf(t, t.Max()), s = 1 << Math.Max(0, t[w] - 4);
@@ -142,7 +142,7 @@ public class TileGameTests : SceneTest
         Assert.StartsWith("You lead", Text(P9 + "go_tip/t_tip"));
         float y = Y(hand[0]);
         Do("tap " + hand[0], "tap " + hand[6] + " " + hand[7], "wait 0.2");
-        Assert.Equal(new[] { y + 40, y, y + 40, y + 40 }, new[] { 0, 1, 6, 7 }.Select(i => Y(hand[i])));
+        Assert.Equal(new[] { y + PaiItem.MOVE_UP, y, y + PaiItem.MOVE_UP, y + PaiItem.MOVE_UP }, new[] { 0, 1, 6, 7 }.Select(i => Y(hand[i])));
         Assert.Equal(Wrong, Text(P9 + "go_tip/t_tip"));
         Do("call App/menus/play OnClick_Out");
         Assert.True(Player.isTurn);
@@ -152,7 +152,7 @@ public class TileGameTests : SceneTest
         Assert.Single(Tiles(P9 + "east/cardContainer"));
         Assert.Single(Tiles(P9 + "west/cardContainer"));
         PlayP9();
-        Scored(0, new[] { 200, 0, 0 });
+        CheckScoresAndNextBanker(0, new[] { 200, 0, 0 });
         int score = Num(P9 + "player/scoreCol/t_score");
         Assert.Contains("\"p9Score\":" + score, File.ReadAllText(Path.Combine(dataDir, "user.dat")));
         Open();
@@ -178,7 +178,7 @@ public class TileGameTests : SceneTest
             PlayP9();
             int[] t = Col("t_tick");
             seen.Add(t.Max() < 5 ? 0 : Array.IndexOf(t, t.Max()) == banker ? 1 : 2);
-            banker = Scored(banker, before);
+            banker = CheckScoresAndNextBanker(banker, before);
         }
         Assert.Equal(3, seen.Count);
         Assert.True(lastHelp);
