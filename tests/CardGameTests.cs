@@ -365,7 +365,7 @@ public class CardGameTests : SceneTest
         Assert.True(Saved().pgScore < 0);
         Do("call App/menus/pghelp OnExitClick", "call " + G + " OnStartClick", "wait 1");
         Assert.False(Exists("App/menus/pghelp"));
-        Assert.Equal(PGUser.START_SCORE.ToString(), Txt(G + "/user0/goldText"));
+        Assert.Equal("200", Txt(G + "/user0/goldText"));
     }
 
     [Fact]
@@ -418,6 +418,6 @@ public class CardGameTests : SceneTest
         Assert.Equal(180, u[2].totalScore);
         u[2].totalScore = -1;
         Assert.True(u[2].ReFill());
-        Assert.Equal(PGUser.START_SCORE, u[2].totalScore);
+        Assert.Equal(200, u[2].totalScore);
     }
 }

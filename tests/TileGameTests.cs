@@ -142,7 +142,7 @@ public class TileGameTests : SceneTest
         Assert.StartsWith("You lead", Text(P9 + "go_tip/t_tip"));
         float y = Y(hand[0]);
         Do("tap " + hand[0], "tap " + hand[6] + " " + hand[7], "wait 0.2");
-        Assert.Equal(new[] { y + PaiItem.MOVE_UP, y, y + PaiItem.MOVE_UP, y + PaiItem.MOVE_UP }, new[] { 0, 1, 6, 7 }.Select(i => Y(hand[i])));
+        Assert.Equal(new[] { y + 40, y, y + 40, y + 40 }, new[] { 0, 1, 6, 7 }.Select(i => Y(hand[i])));
         Assert.Equal(Wrong, Text(P9 + "go_tip/t_tip"));
         Do("call App/menus/play OnClick_Out");
         Assert.True(Player.isTurn);
